@@ -340,9 +340,7 @@ namespace JamShooter
 			
 			if (current_frame / frame_time >= textures.Count)
 			{
-				// The loop restarts at 1 rather than 0, so after the first pass the first texture
-				// is skipped.
-				current_frame = 1;
+				current_frame = 0;
 			}
 			
 			OpenTK.Graphics.OpenGL.GL.MatrixMode(OpenTK.Graphics.OpenGL.MatrixMode.Modelview);

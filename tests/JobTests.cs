@@ -23,5 +23,17 @@ namespace JamShooter.Tests
             Assert.NotEqual(0, Play.get<int>(game, "menu_texture"));
             Assert.NotEqual(0, Play.get<int>(game, "game_over_texture"));
         }
+
+        [Fact]
+        public void a_spinshot_loops_through_all_seven_frames()
+        {
+            Game game = Play.playing();
+            Play.press(Key.Space, true);
+            Play.update();
+            Bullet shot = Assert.Single(Play.get<List<Bullet>>(game, "the_bullets"));
+
+            for (int frame = 0; frame < 8; frame++) shot.draw();
+            Assert.Equal(MediaLoader.load_texture("spiralshot1.01.png"), GL.GetInteger(GetPName.TextureBinding2D));
+        }
     }
 }
