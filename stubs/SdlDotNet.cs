@@ -30,6 +30,7 @@ namespace SdlDotNet.Audio
         [DllImport(sdl)] static extern IntPtr SDL_GetError();
         [DllImport(sdl)] static extern IntPtr SDL_RWFromFile(string file, string mode);
         [DllImport(mixer)] static extern int Mix_OpenAudio(int frequency, ushort format, int channels, int chunk_size);
+        [DllImport(mixer)] static extern void Mix_CloseAudio();
         [DllImport(mixer)] static extern IntPtr Mix_LoadWAV_RW(IntPtr source, int free_source);
         [DllImport(mixer)] static extern IntPtr Mix_LoadMUS(string file);
         [DllImport(mixer)] public static extern int Mix_VolumeChunk(IntPtr chunk, int volume);
@@ -49,6 +50,8 @@ namespace SdlDotNet.Audio
                 throw new InvalidOperationException(error());
             }
             audio_open = true;
+            // Stop the device's mixing thread before the process tears down.
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => Mix_CloseAudio();
         }
 
         public static IntPtr load_chunk(string path)
