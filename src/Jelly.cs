@@ -83,6 +83,13 @@ namespace JamShooter
                 shoot_timer = shoot_speed;
             }
         }
+        /// <summary>
+        /// Enemy.update alone, the movement, for EnemyWizard, whose own volley replaces Jelly's.
+        /// </summary>
+        protected void enemy_update()
+        {
+            base.update();
+        }
     }
 
     public class EnemyMage : Jelly
@@ -120,12 +127,12 @@ namespace JamShooter
             display_list = MediaLoader.create_quad(width, height, "enemywizard");
         }
         /// <summary>
-        /// Replaces Jelly.update entirely and then calls base.update. Jelly's update is bypassed,
-        /// so only this seven-shot volley fires.
+        /// Replaces Jelly.update entirely and runs only Enemy.update, through enemy_update. Jelly's
+        /// update is bypassed, so only this seven-shot volley fires.
         /// </summary>
         public override void update()
         {
-            base.update();
+            enemy_update();
 
             //pick a target to shoot at
             double dist;

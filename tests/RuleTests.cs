@@ -251,6 +251,12 @@ namespace JamShooter.Tests
             EnemyMage mage = new EnemyMage(0, 300, slugs, players);
             for (int i = 0; i < 61; i++) mage.update();
             Assert.Equal(new[] { 4.3982296f, 4.712389f, 5.0265484f }, slugs.Select(shot => Play.get<float>(shot, "angle")));
+
+            // The Wizard fires only its own seven-shot volley, not Jelly's spread as well.
+            slugs.Clear();
+            EnemyWizard wizard = new EnemyWizard(0, 300, slugs, players);
+            for (int i = 0; i < 61; i++) wizard.update();
+            Assert.Equal(new[] { 4.2411504f, 4.3982296f, 4.55531f, 4.712389f, 4.8694687f, 5.0265484f, 5.183628f }, slugs.Select(shot => Play.get<float>(shot, "angle")));
         }
 
         [Fact]
