@@ -55,9 +55,10 @@ namespace JamShooter
                 GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (int)TextureMinFilter.Linear);
                 GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMagFilter, (int)TextureMagFilter.Linear);
                 GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, bmp.Width, bmp.Height, 0, OpenTK.Graphics.OpenGL.PixelFormat.Bgra, PixelType.UnsignedByte, bmp_data.Scan0);
-                // Pixels are copied into GL by TexImage2D, so the bitmap can be unlocked right
-                // after.
+                // Pixels are copied into GL by TexImage2D, so the bitmap can be unlocked and
+                // disposed right after.
                 bmp.UnlockBits(bmp_data);
+                bmp.Dispose();
 
                 textures.Add(filename, texture);
 

@@ -394,7 +394,12 @@ namespace JamShooter
                 alpha += 0.05f;
             }
 
-            
+            // The decoy itself, opaque and nearer than its newest ghost.
+            GL.PushMatrix();
+            GL.Translate(x, y, ghost_z);
+            GL.Color4(1f, 1f, 1f, 1f);
+            GL.CallList(display_list);
+            GL.PopMatrix();
         }
     }
 }

@@ -52,8 +52,8 @@ namespace JamShooter
 
                 // create a random y
                 stars[i, 1] = randNum.Next(600);
-                // store it's speed
-                stars[i, 2] = speed * (1 / Math.Abs(x / 400)) / 2 + 2;
+                // store it's speed. |x| counts as at least 1, so a star at x = 0 gets a finite speed.
+                stars[i, 2] = speed * (1 / (Math.Max(Math.Abs(x), 1) / 400)) / 2 + 2;
             }
 			
 			// generate the display list for a "star"

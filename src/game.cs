@@ -195,11 +195,12 @@ namespace JamShooter
             // Exit when Esc is pressed.
             if(Keyboard[Key.Escape]) Exit();
 
-            // Set mouse coordinates with originin in the middle of the screen.
-            float mouse_x = Mouse.X - ClientRectangle.Width / 2;
+            // Set mouse coordinates with originin in the middle of the screen, scaled from the
+            // client's pixels to the 800x600 view that OnResize projects.
+            float mouse_x = (Mouse.X - ClientRectangle.Width / 2) * 800f / ClientRectangle.Width;
             // Y is flipped because screen Y grows downward and world Y grows upward. With a
             // 600-high client, Mouse.Y 0 gives y 300.
-            float mouse_y = ClientRectangle.Height / 2 - Mouse.Y;
+            float mouse_y = (ClientRectangle.Height / 2 - Mouse.Y) * 600f / ClientRectangle.Height;
 
             // Allow for the firing of weapon systems and containing them to states.
             if (Keyboard[Key.ControlLeft] || Mouse[MouseButton.Right])
