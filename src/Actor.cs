@@ -144,8 +144,7 @@ namespace JamShooter
 			if (shoot_timer <= 0) {
 				// With shoot_speed 5, a ship can fire at most once every 5 updates.
 				shoot_timer = shoot_speed;
-				Bullet bullet = new Laser(x, y, (float)shoot_angle);
-				return bullet;
+				return new Laser(x, y, (float)shoot_angle);
 			}
 			return null;
 		}

@@ -207,9 +207,9 @@ namespace JamShooter
             if (shoot_timer <= 0)
             {
                 //use shoot-forcer
-                shoot_timer = (int)(shoot_speed * (1.1f - ((float)gun_power/(float)max_gun_power)));
+                shoot_timer = (int)(shoot_speed * (1.1f - ((float)gun_power / max_gun_power)));
                 if (shoot_timer < 3) shoot_timer = 3;
-                Bullet bullet = new Spinshot(x, y, (float)angle); return bullet;
+                return new Spinshot(x, y, (float)angle);
             }
             return null;
         }
@@ -225,8 +225,7 @@ namespace JamShooter
                 decoy_deployed = true;
                 decoy_timer = decoy_max_time;
 
-                Ship decoy = new PlayerShipDecoy(-x, -y);
-                return decoy;
+                return new PlayerShipDecoy(-x, -y);
             }
             else
             {
@@ -252,7 +251,7 @@ namespace JamShooter
             gun_power += power_get;
             if (gun_power > max_gun_power) gun_power = max_gun_power;
             // Returns gun power as a 0..1 fraction.
-            return (float)gun_power / (float)max_gun_power;
+            return (float)gun_power / max_gun_power;
         }
         public override float take_damage()
         {
@@ -263,7 +262,7 @@ namespace JamShooter
                 gun_power = 0;
             }
             // Returns 0 on death because gun_power is clamped there.
-            return (float)gun_power / (float)max_gun_power;
+            return (float)gun_power / max_gun_power;
         }
     }
 

@@ -152,7 +152,7 @@ namespace JamShooter
             // and gun stay in sync.
             power_meter.percentage = player_ship.add_gun_power(1);
             timer_meter = new TimerMeter(0, -260);
-            timer_meter.percentage = (float)player_ship.decoy_timer/(float)player_ship.decoy_max_time;
+            timer_meter.percentage = (float)player_ship.decoy_timer / player_ship.decoy_max_time;
         }
 
         // Called when your window is resized. Set your viewport here. It is also
@@ -352,34 +352,32 @@ namespace JamShooter
             while (enemy_ships.Count < up_wave_limit)
             {
                 Enemy new_guy;
-                int type;
                 // The upper bound of Next is exclusive, hence +1. Type 1 and any unmatched type
                 // fall to EnemyPeon.
-                type = randNum.Next(low_wave, high_wave+1);
-                switch (type)
+                switch (randNum.Next(low_wave, high_wave+1))
                 {
                     case 2:
                         // Spawns above the top edge at y 440 and inside x -300..300. The enemy's
                         // own bounds of y 500 and x ±440 keep it alive until it drifts down.
-                        new_guy = new EnemyGunship((float)randNum.Next(-300, 300), 440, bad_bullets, player_ships);
+                        new_guy = new EnemyGunship(randNum.Next(-300, 300), 440, bad_bullets, player_ships);
                         break;
                     case 3:
-                        new_guy = new EnemyBrawler((float)randNum.Next(-300, 300), 440, bad_bullets, player_ships);
+                        new_guy = new EnemyBrawler(randNum.Next(-300, 300), 440, bad_bullets, player_ships);
                         break;
                     case 4:
-                        new_guy = new EnemyMage((float)randNum.Next(-300, 300), 440, bad_bullets, player_ships);
+                        new_guy = new EnemyMage(randNum.Next(-300, 300), 440, bad_bullets, player_ships);
                         break;
                     case 5:
-                        new_guy = new EnemyWarship((float)randNum.Next(-300, 300), 440, bad_bullets, player_ships);
+                        new_guy = new EnemyWarship(randNum.Next(-300, 300), 440, bad_bullets, player_ships);
                         break;
                     case 6:
-                        new_guy = new EnemyBerzerker((float)randNum.Next(-300, 300), 440, bad_bullets, player_ships);
+                        new_guy = new EnemyBerzerker(randNum.Next(-300, 300), 440, bad_bullets, player_ships);
                         break;
                     case 7:
-                        new_guy = new EnemyWizard((float)randNum.Next(-300, 300), 440, bad_bullets, player_ships);
+                        new_guy = new EnemyWizard(randNum.Next(-300, 300), 440, bad_bullets, player_ships);
                         break;
                     default:
-                        new_guy = new EnemyPeon((float)randNum.Next(-300, 300), 440, bad_bullets, player_ships);
+                        new_guy = new EnemyPeon(randNum.Next(-300, 300), 440, bad_bullets, player_ships);
                         break;
                 }
                 enemy_ships.Add(new_guy);
@@ -454,7 +452,7 @@ namespace JamShooter
             added_ships.Clear();
             // Refreshed every frame because decoy_timer changes over time, not only when a decoy
             // is made.
-            timer_meter.percentage = (float)player_ship.decoy_timer / (float)player_ship.decoy_max_time;
+            timer_meter.percentage = (float)player_ship.decoy_timer / player_ship.decoy_max_time;
 
             //Update all ships
             foreach (Ship guy in player_ships)
@@ -463,9 +461,7 @@ namespace JamShooter
             }
             foreach (Ship guy in enemy_ships)
             {
-                // enemy_ships only ever holds Enemy instances, so this cast never fails.
-                Enemy fool = (Enemy)guy;
-                fool.update();
+                guy.update();
             }
             //Update bullets
             foreach (Bullet guy in the_bullets)
@@ -526,8 +522,7 @@ namespace JamShooter
                         // several overlapping enemies this frame.
                         fool.hitpoints -= shot.damage;
                         shot.is_dead = true;
-                        ExplosionPop explosion = new ExplosionPop(shot.x_pos, shot.y_pos);
-                        effects.Add(explosion);
+                        effects.Add(new ExplosionPop(shot.x_pos, shot.y_pos));
                         player_score.Add(fool.point_value);
                         sound_hit.Play();
                     }
@@ -559,8 +554,7 @@ namespace JamShooter
                             sound_explosion1.Play();
                         }
                         shot.is_dead = true;
-                        ExplosionPop explosion = new ExplosionPop(shot.x_pos, shot.y_pos);
-                        effects.Add(explosion);
+                        effects.Add(new ExplosionPop(shot.x_pos, shot.y_pos));
                         sound_hit.Play();
                     }
                 }
@@ -622,8 +616,7 @@ namespace JamShooter
                 if(guy.is_dead)
                 {
                     removed_ships.Add(guy);
-                    ExplosionFireball explosion = new ExplosionFireball(guy.x_pos, guy.y_pos);
-                    effects.Add(explosion);
+                    effects.Add(new ExplosionFireball(guy.x_pos, guy.y_pos));
                     sound_explosion2.Play();
                 }
             }
