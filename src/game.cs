@@ -93,8 +93,8 @@ namespace JamShooter
             menu_texture = MediaLoader.load_texture("title_screen.png");
             game_over_texture = MediaLoader.load_texture("game_over_screen.png");
 
-            // Throwaway instances, likely made to load the effect assets here rather than on the
-            // first hit during play.
+            // Throwaway instances that load the effect assets here rather than on the first hit
+            // during play.
             new ExplosionFireball(0,0);
             new ExplosionPop(0,0);
             player_score = new Score();
@@ -415,8 +415,8 @@ namespace JamShooter
                 // Shoot stuff on the click of the left mouse button
                 if (Keyboard[Key.Space] || Mouse[MouseButton.Left])
                 {
-                    // shoot may return null, presumably on cooldown, so only a real bullet is
-                    // added and plays a sound.
+                    // shoot returns null on cooldown, and always for a decoy, so only a real
+                    // bullet is added and plays a sound.
                     Bullet guy_bullet = guy.shoot(mouse_x, mouse_y);
                     if(guy_bullet != null)
                     {
@@ -539,7 +539,7 @@ namespace JamShooter
                         // instead of taking damage.
                         if (fool.eat_bullets)
                         {
-                            power_meter.percentage = player_ship.add_gun_power(50); ;
+                            power_meter.percentage = player_ship.add_gun_power(50);
                             sound_charge.Play();
                             player_score.Add(5);
                         }
